@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ButtonClickSound : MonoBehaviour {
+
+	public void PlaySound () {
+		Debug.Log("PlaySound");
+		if (BeginScene.IsPlay) {
+			GetComponent<AudioSource>().Play ();
+		}
+	}
+}

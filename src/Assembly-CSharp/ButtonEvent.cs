@@ -1,0 +1,41 @@
+using UnityEngine;
+
+public class ButtonEvent : MonoBehaviour {
+	string url = null;
+	string xmlUrl = "http://203.0.113.10/Download/animalsquare/iosurl.xml";
+	// Use this for initialization
+	void Start () {
+		if (Application.platform == RuntimePlatform.Android) {
+			xmlUrl = "http://203.0.113.10/Download/animalsquare/androidurl.xml";
+		}else if (Application.platform == RuntimePlatform.IPhonePlayer) {
+			xmlUrl = "http://203.0.113.10/Download/animalsquare/iosurl.xml";
+		}
+	}
+	public void BeginGame(){
+		if (!PlayerPrefs.HasKey("IsFrist")) {
+			Application.LoadLevel("Learn");
+			GameData.Level = 0;
+		} else {
+			Application.LoadLevel("Game");
+		}
+	}
+	public void MoreGame(){
+		GameData.M ++;
+		Debug.Log("更多游戏," + url);
+		Application.OpenURL (url);
+	}
+	public void GameCenter(){
+		Debug.Log("GameCenter");
+		Social.ShowLeaderboardUI();
+	}
+	public void LoadMap(){
+
+		if (!PlayerPrefs.HasKey("IsFrist")) {
+			Application.LoadLevel("Learn");
+			GameData.Level = 0;
+		} else {
+			Application.LoadLevel("LoadScene");
+		}
+	}
+	
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class DelAudio : MonoBehaviour {
+
+	public AudioSource m_Music;
+	// Use this for initialization
+	void Start () {
+		m_Music.Play ();
+	}
+
+	public void StopSound(){
+
+		m_Music.Pause ();
+	}
+
+	public void PlaySound(){
+		
+		m_Music.Play ();
+	}
+}
