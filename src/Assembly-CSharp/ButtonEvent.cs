@@ -1,8 +1,9 @@
 using UnityEngine;
+using System.Collections;
 
 public class ButtonEvent : MonoBehaviour {
 	string url = null;
-	string xmlUrl = "http://203.0.113.10/Download/animalsquare/iosurl.xml";
+	public string xmlUrl = "http://203.0.113.10/Download/animalsquare/iosurl.xml";
 	// Use this for initialization
 	void Start () {
 		if (Application.platform == RuntimePlatform.Android) {
@@ -10,6 +11,13 @@ public class ButtonEvent : MonoBehaviour {
 		}else if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			xmlUrl = "http://203.0.113.10/Download/animalsquare/iosurl.xml";
 		}
+		StartCoroutine(GetUrl());
+	}
+	//读取更多游戏的地址
+	IEnumerator GetUrl(){
+		WWW www = new WWW(xmlUrl);
+		yield return www;
+		url = System.Xml.Linq.XElement.Parse(www.text).Value;
 	}
 	public void BeginGame(){
 		if (!PlayerPrefs.HasKey("IsFrist")) {

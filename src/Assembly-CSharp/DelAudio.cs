@@ -5,7 +5,8 @@ public class DelAudio : MonoBehaviour {
 	public AudioSource m_Music;
 	// Use this for initialization
 	void Start () {
-		m_Music.Play ();
+		if (BeginScene.IsPlay)
+			m_Music.Play ();
 	}
 
 	public void StopSound(){

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using UnityEngine.Advertisements;
 
 public class Learn : MonoBehaviour {
 
@@ -1307,13 +1306,13 @@ public class Learn : MonoBehaviour {
             }
         }
         int move = -1;
-        Animal an1 = y2[0] as Animal;
+        Animal an5 = y2[0] as Animal;
         if (y1.Count == 1)
         {
             move = 1;
-            an1 = y1[0] as Animal;
+            an5 = y1[0] as Animal;
         }
-        Animal an2 = GetAnimal(an1.ax, an1.ay + move);
+        Animal an2 = GetAnimal(an5.ax, an5.ay + move);
         if (an2.id == 7 || an2.id == 8 || !an2.isMove)
         {
             return 0;
@@ -1412,13 +1411,13 @@ public class Learn : MonoBehaviour {
             }
         }
         int move = -1;
-        Animal an1 = y2[0] as Animal;
+        Animal an5 = y2[0] as Animal;
         if (y1.Count == 1)
         {
             move = 1;
-            an1 = y1[0] as Animal;
+            an5 = y1[0] as Animal;
         }
-        Animal an2 = GetAnimal(an1.ax + move, an1.ay);
+        Animal an2 = GetAnimal(an5.ax + move, an5.ay);
         if (an2.id == 7 || an2.id == 8 || !an2.isMove)
         {
             Debug.Log("虽然符合但是不能移动");
@@ -1426,7 +1425,7 @@ public class Learn : MonoBehaviour {
         }
         else
         {
-            Debug.Log("要切换的" + an1);
+            Debug.Log("要切换的" + an5);
             return 4;
         }
 

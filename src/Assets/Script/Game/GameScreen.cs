@@ -89,6 +89,7 @@ public class GameScreen : MonoBehaviour {
 
     void Update()
     {
+        ShowCDImage();
         //每帧时间减少
         if (GameData.State != 1)
         {

@@ -9,7 +9,7 @@ public class GameButtonEvent : ButtonEvent {
 	public Image m_Mask;           //遮盖图片
 	public GameObject m_PauseScreen; //暂停界面
     public Image m_NoSound;         //禁用图片
-    private Audio audio;
+    private DelAudio audio;
     void Awake ()
     {
         
@@ -74,7 +74,7 @@ public class GameButtonEvent : ButtonEvent {
     public void SetSoundPlay()
     {
         m_NoSound.enabled = !m_NoSound.enabled;
-        audio = GameObject.Find("BgSound").GetComponent<Audio>();
+        audio = GameObject.Find("BgSound").GetComponent<DelAudio>();
         if (m_NoSound.enabled == false)
         {           
             audio.PlaySound();

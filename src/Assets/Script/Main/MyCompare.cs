@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
-class MyCompare : IComparer
+partial class MyCompare : IComparer
 {
     public int Compare(object a, object b)
     {

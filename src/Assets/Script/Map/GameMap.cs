@@ -15,7 +15,7 @@ public class GameMap : MonoBehaviour
     private float touchToPos;
     private bool tweened;
     private float tweenTime;
-    private static ArrayList MapLevel;
+    private static ArrayList MapLevel = new ArrayList();
     public Image[] m_LQS;
     public GameObject Login;
     public Image SelectBtn;
@@ -201,6 +201,7 @@ public class GameMap : MonoBehaviour
     /// <param name="score">最佳成绩数</param>
     public static void SetMapData(int level,int score)
     {
+        GetMapData();
         if (level > MapLevel.Count)
         {
             if (level - 1 == MapLevel.Count)

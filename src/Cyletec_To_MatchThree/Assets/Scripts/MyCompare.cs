@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-public class MyCompare : IComparer{
+public partial class MyCompare : IComparer{
 	int IComparer.Compare(object num1, object num2) {
 		int iNum1 =(int)num1;
 		int iNum2 =(int)num2;
