@@ -21,7 +21,7 @@ namespace Player
             Host.UsePlayerPrefs(prefsFile);
             Scenes.Register();
             Host.LoadScene("BeginScene");
-            Host.Frame(FrameTime);
+            Wait(0.1f);
         }
 
         // Runs one command line; false when it asks to quit.
@@ -67,7 +67,7 @@ namespace Player
                 if (arg != null)
                 {
                     Type type = ps[0].ParameterType;
-                    object value = type == typeof(GameObject) ? GameObject.Find(arg) : type == typeof(string) ? arg : Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+                    object value = type == typeof(GameObject) ? Any(arg) : type == typeof(string) ? arg : Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
                     if (value == null) { Host.Print("no active object " + arg); return; }
                     Button button = type == typeof(GameObject) ? ((GameObject)value).GetComponent<Button>() : null;
                     if (button != null && !button.interactable) { Host.Print(arg + " is shut"); return; }
@@ -111,7 +111,14 @@ namespace Player
             return GameObject.Find(name);
         }
 
-        static Animal[,] Board()
+        // An object named in a press, shown or not, as a button's OnClick holds it.
+        static GameObject Any(string name)
+        {
+            Transform t = Array.Find(Resources.FindObjectsOfTypeAll<Transform>(), x => x.name == name);
+            return t == null ? null : t.gameObject;
+        }
+
+        public static Animal[,] Board()
         {
             foreach (MonoBehaviour b in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
                 if (b is Game || b is Learn)
@@ -127,6 +134,9 @@ namespace Player
                 if (GameObject.Find(popup) != null) text.Append(" " + popup);
             foreach (GameScreen gs in UnityEngine.Object.FindObjectsOfType<GameScreen>())
                 text.Append("\ntime: " + gs.allTime.ToString("0.0", CultureInfo.InvariantCulture));
+            foreach (MapBtn btn in UnityEngine.Object.FindObjectsOfType<MapBtn>())
+                if (btn.GetComponent<Button>().interactable)
+                    text.Append("\n" + btn.name + ": open, stars " + Array.FindAll(btn.Stars, star => star.enabled).Length);
             foreach (Num num in UnityEngine.Object.FindObjectsOfType<Num>())
                 text.Append("\n" + num.name + ": " + num.text);
             Animal[,] board = Board();

@@ -68,6 +68,7 @@ namespace Player
         static void Learn()
         {
             Cam();
+            GameObject hand = Make<Hand>("Hand").gameObject;   // its Start hides it before the tutorial first shows it
             Learn learn = Make<Learn>("Learn");
             learn.gameObject.AddComponent<AudioSource>();
             GameScreen gs = Screen(null);
@@ -76,7 +77,7 @@ namespace Player
             learn.m_Mask = gs.m_Mask;
             learn.m_Hourglass = gs.m_Hourglass;
             Gate("Learn.AddTime", gs.m_Hourglass);
-            learn.m_HandObejct = Make<Hand>("Hand").gameObject;
+            learn.m_HandObejct = hand;
             learn.num = Make<Num4>("Goal");
             learn.canvas = Make("Canvas");
             learn.man1 = Make("Man1");
@@ -173,7 +174,7 @@ namespace Player
             OverScreen over = gs.m_OverScreen.AddComponent<OverScreen>();
             over.ScoreNum = Make<Num>("OverScore", over.transform);
             over.MaxScoreNum = Make<Num>("OverBest", over.transform);
-            Buttons(gs.m_OverScreen, "GameScreen.RePlayGame", "GameScreen.BackMap");
+            Buttons(gs.m_OverScreen, "GameButtonEvent.ResetGame", "GameScreen.BackMap");
             gs.WinScreen = Popup("Win", top.transform);
             gs.WinScoreNum = Make<Num3>("WinScore", gs.WinScreen.transform);
             Buttons(gs.WinScreen, "GameScreen.NextLevel", "GameScreen.RePlayGame", "GameScreen.BackMap");

@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public static class Host
     {
-        class Timer { public float due; public Object owner; public Action action; }
+        class Timer { public double due; public Object owner; public Action action; }
 
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
@@ -20,7 +20,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<MonoBehaviour, IEnumerator>> routines = new List<KeyValuePair<MonoBehaviour, IEnumerator>>();
         static readonly List<string[]> messages = new List<string[]>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
-        static float now;
+        static double now;
         static bool building;
         static string pendingScene;
 
@@ -68,6 +68,7 @@ namespace UnityEngine
             foreach (GameObject go in Live()) Destroy(go);
             timers.Clear();
             routines.Clear();
+            now = 0;
             sceneName = name;
             building = true;
             try { scenes[name](); }

@@ -38,12 +38,7 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            List<T> found = new List<T>();
-            foreach (GameObject go in Host.Live())
-                if (go.activeInHierarchy)
-                    foreach (Component c in go.components)
-                        if (c is T t) found.Add(t);
-            return found.ToArray();
+            return Array.FindAll(Resources.FindObjectsOfTypeAll<T>(), o => ((Component)(Object)o).gameObject.activeInHierarchy);
         }
     }
 

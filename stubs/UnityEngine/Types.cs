@@ -152,6 +152,16 @@ namespace UnityEngine
     public static class Resources
     {
         public static Object Load(string path) { return Host.Load(path); }
+
+        // The scene's objects of that type, inactive ones too.
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object
+        {
+            List<T> found = new List<T>();
+            foreach (GameObject go in Host.Live())
+                foreach (Component c in go.components)
+                    if (c is T t) found.Add(t);
+            return found.ToArray();
+        }
     }
 
     public static class Input

@@ -134,6 +134,8 @@ public class GameScreen : MonoBehaviour {
                 GameData.DJSL++;
                 PlayerPrefs.SetInt("SLCount", GameData.SLCount);
                 PlayerPrefs.Save();
+                if (game != null)
+                    game.SetNums();
             }
         }
             allTime += time;
