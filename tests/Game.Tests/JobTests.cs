@@ -183,7 +183,9 @@ public class JobTests
             Animal[,] board = Session.Board;
             int colour = board[0, 0].id;
             Animal[] same = Array.FindAll(Flat(board), a => a.id == colour);
-            s.Run("press Game IsChangeAnimal", "tap 00", "wait 1");
+            s.Run("press Game IsChangeAnimal", "tap 00");
+            Assert.Equal("animal" + colour, Find<XGTeXiao>().GetComponent<SpriteRenderer>().sprite.name);
+            s.Run("wait 1");
             Assert.All(same, a => Assert.True(a == null));
             s.Idle();
             Animal[] before = Flat(Session.Board);
@@ -201,7 +203,7 @@ public class JobTests
     [Fact]
     public void Timer_AtZeroOffersSaveMe_YesAddsTime_NoEndsTheGameWithTheScore()
     {
-        using (Session s = Session.InGame())
+        using (Session s = Session.InGame("Gold\t100", "MaxScore\t99999"))
         {
             s.Run("wait 40");
             Assert.NotNull(Session.Obj("SaveMe"));
@@ -241,6 +243,7 @@ public class JobTests
             float time = Find<GameScreen>().allTime;
             s.Run("wait 2");
             Assert.Equal(time, Find<GameScreen>().allTime);
+            Assert.Equal(0, Time.timeScale);
             Assert.NotNull(Session.Obj("Pause"));
             s.Run("press GameButtonEvent SetSoundPlay");
             Assert.False(BeginScene.IsPlay);

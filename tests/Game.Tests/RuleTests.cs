@@ -104,8 +104,11 @@ public class RuleTests
             locked.state = 3;
             iced.state = 4;
             stone.id = stone.state = 8;
-            s.Run("drag 01 02", "wait 1");
-            Assert.Same(locked, Session.Board[0, 1]);
+            Animal stuck = b[4, 4];
+            stuck.state = 3;
+            stuck.id = b[3, 5].id = b[5, 5].id = 5;
+            s.Run("drag 44 45", "wait 1");
+            Assert.Same(stuck, Session.Board[4, 4]);
             b[0, 0].id = b[1, 0].id = b[2, 1].id = 5;
             s.Run("drag 21 20");
             s.Idle();

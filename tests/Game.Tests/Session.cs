@@ -67,9 +67,9 @@ public sealed class Session : IDisposable
     public static Animal[,] Board { get { return Commands.Board(); } }
 
     // A played run in a level, its first fill and clears done.
-    public static Session InGame()
+    public static Session InGame(params string[] saved)
     {
-        Session s = new Session(true);
+        Session s = new Session(true, saved);
         s.Run("press ButtonEvent BeginGame");
         s.Idle();
         return s;
