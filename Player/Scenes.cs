@@ -71,7 +71,7 @@ namespace Player
             GameObject hand = Make<Hand>("Hand").gameObject;   // its Start hides it before the tutorial first shows it
             Learn learn = Make<Learn>("Learn");
             learn.gameObject.AddComponent<AudioSource>();
-            GameScreen gs = Screen(null);
+            GameScreen gs = Screen();
             learn.m_GameScreen = gs.gameObject;
             learn.ScoreNum = gs.ScoreNum;
             learn.m_Mask = gs.m_Mask;
@@ -115,9 +115,9 @@ namespace Player
         static void Game()
         {
             Cam();
-            Game game = Make<Game>("Game");
+            GameScreen gs = Screen();   // it starts first: its Start sets the level's score to 0 before Game reads it
+            Game game = gs.game = Make<Game>("Game");
             game.gameObject.AddComponent<AudioSource>();
-            GameScreen gs = Screen(game);
             game.m_GameScreen = gs.gameObject;
             game.ScoreNum = gs.ScoreNum;
             game.m_SBSound_GameObject = Make<AudioSource>("SBSound").gameObject;
@@ -154,11 +154,10 @@ namespace Player
         }
 
         // The top bar and the popups that GameScreen drives, in the tutorial and in a level.
-        static GameScreen Screen(Game game)
+        static GameScreen Screen()
         {
             GameScreen gs = Make<GameScreen>("GameScreen");
             GameObject top = gs.gameObject;
-            gs.game = game;
             gs.m_Pause = Make<Button>("BtnPause", top.transform);
             gs.m_Hammer = Make<Button>("BtnHammer", top.transform);
             gs.m_Hourglass = Make<Button>("BtnHourglass", top.transform);

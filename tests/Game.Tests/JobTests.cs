@@ -231,6 +231,7 @@ public class JobTests
             Assert.InRange(GameData.Star, 1, 3);
             s.Run("press GameScreen NextLevel", "wait 0.1");
             Assert.Equal("02", Session.Text("Level"));
+            Assert.Equal(0, Session.Get<int>(Find<Game>(), "score"));
         }
     }
 
