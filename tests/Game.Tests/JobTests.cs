@@ -160,8 +160,7 @@ public class JobTests
             int g = 0;
             while (goals[g, 1] < 3) g++;
             int colour = goals[g, 0], left = goals[g, 1], score = GameData.score;
-            Session.PaintPlain(colour);
-            board[0, 0].id = board[1, 0].id = board[2, 1].id = colour;
+            Session.PaintRow(colour);
             s.Run("drag 21 20");
             s.Idle();
             Assert.True(GameData.score >= score + 30);

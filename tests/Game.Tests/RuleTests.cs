@@ -11,9 +11,7 @@ public class RuleTests
     {
         using (Session s = Session.InGame())
         {
-            Session.PaintPlain(5, 6);
-            Animal[,] b = Session.Board;
-            b[0, 0].id = b[1, 0].id = b[2, 1].id = 5;
+            Animal[,] b = Session.PaintRow(5, 6);
             Animal[] row = { b[0, 0], b[1, 0], b[2, 1] };
             s.Run("drag 21 20");
             s.Idle();
@@ -69,9 +67,7 @@ public class RuleTests
     {
         using (Session s = Session.InGame())
         {
-            Session.PaintPlain(id);
-            Animal[,] b = Session.Board;
-            b[0, 0].id = b[1, 0].id = b[2, 1].id = id;
+            Animal[,] b = Session.PaintRow(id);
             b[0, 0].state = 2;
             b[5, 5].id = b[4, 2].id = 5;
             Animal[][] expected = {
@@ -98,8 +94,7 @@ public class RuleTests
     {
         using (Session s = Session.InGame())
         {
-            Session.PaintPlain(5);
-            Animal[,] b = Session.Board;
+            Animal[,] b = Session.PaintRow(5);
             Animal locked = b[0, 1], iced = b[1, 1], stone = b[3, 0];
             locked.state = 3;
             iced.state = 4;
@@ -109,17 +104,14 @@ public class RuleTests
             stuck.id = b[3, 5].id = b[5, 5].id = 5;
             s.Run("drag 44 45", "wait 1");
             Assert.Same(stuck, Session.Board[4, 4]);
-            b[0, 0].id = b[1, 0].id = b[2, 1].id = 5;
             s.Run("drag 21 20");
             s.Idle();
             Assert.Equal(new[] { 1, 1, 7 }, new[] { locked.state, iced.state, stone.state });
             Assert.Same(stone, Session.Board[3, 0]);
 
-            Session.PaintPlain(5);
-            b = Session.Board;
+            Session.PaintRow(5);
             stone.id = 8;
             stone.state = 7;
-            b[0, 0].id = b[1, 0].id = b[2, 1].id = 5;
             s.Run("drag 21 20");
             s.Idle();
             Assert.True(stone == null);
@@ -147,9 +139,7 @@ public class RuleTests
             for (int i = 1; i < 4; i++) goals[i, 1] = 0;
             goals[0, 1] = 3;
             Session.Find<GameScreen>().allTime = 10;
-            Session.PaintPlain(goals[0, 0]);
-            Animal[,] b = Session.Board;
-            b[0, 0].id = b[1, 0].id = b[2, 1].id = goals[0, 0];
+            Session.PaintRow(goals[0, 0]);
             s.Run("drag 21 20", "wait 3");
             Assert.NotNull(Session.Obj("Win"));
             Assert.Equal(2, GameData.Star);

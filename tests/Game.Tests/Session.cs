@@ -37,11 +37,11 @@ public sealed class Session : IDisposable
         Commands.Start(prefs, 1);
     }
 
-    static string[] Append(string[] lines, string line)
+    static T[] Append<T>(T[] items, T item)
     {
-        string[] all = new string[lines.Length + 1];
-        lines.CopyTo(all, 0);
-        all[lines.Length] = line;
+        T[] all = new T[items.Length + 1];
+        items.CopyTo(all, 0);
+        all[items.Length] = item;
         return all;
     }
 
@@ -99,6 +99,15 @@ public sealed class Session : IDisposable
     {
         int[] palette = Array.FindAll(new[] { 1, 2, 3, 4, 5, 6 }, c => Array.IndexOf(except, c) < 0);
         Paint((x, y) => palette[(x + 2 * y) % 4]);
+    }
+
+    // A plain board where the swap "drag 21 20" lines up three of the colour in the bottom row.
+    public static Animal[,] PaintRow(int colour, params int[] except)
+    {
+        PaintPlain(Append(except, colour));
+        Animal[,] b = Board;
+        b[0, 0].id = b[1, 0].id = b[2, 1].id = colour;
+        return b;
     }
 
     // A swap that lines up three alike, as a player would find it.
