@@ -161,7 +161,7 @@ namespace UnityEngine
 
         public Vector3 localPosition { get { return local; } set { local = value; } }
         public Vector3 localScale { get { return scale; } set { scale = value; } }
-        public Vector3 eulerAngles { get { return angles; } }
+        internal Vector3 eulerAngles { get { return angles; } }
         Vector3 lossyScale { get { return parentTransform == null ? scale : Vector3.Scale(parentTransform.lossyScale, scale); } }
 
         // Rotation is kept but does not move children: the scripts rotate only effects that have none.
@@ -197,9 +197,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
 
         public void Rotate(Vector3 eulers) { angles += eulers; }
     }

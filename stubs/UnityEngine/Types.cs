@@ -24,7 +24,6 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) : this(x, y, 0) { }
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
@@ -244,7 +243,6 @@ namespace UnityEngine
     public class WWW
     {
         public string text = string.Empty;
-        public string error;
 
         public WWW(string url)
         {
@@ -254,7 +252,7 @@ namespace UnityEngine
                 if (uri.IsFile) text = File.ReadAllText(uri.LocalPath);
                 else using (HttpClient client = new HttpClient()) text = client.GetStringAsync(uri).Result;
             }
-            catch (Exception e) { error = e.Message; }
+            catch (Exception e) { Debug.Log("WWW " + url + ": " + e.Message); }
         }
     }
 }
