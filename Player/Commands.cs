@@ -35,7 +35,7 @@ namespace Player
                 case "press/4": Press(words[1], words[2], words[3]); break;
                 case "drag/3": Drag(words[1], words[2]); break;
                 case "tap/2": Drag(words[1], words[1]); break;
-                case "wait/2": Wait(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
+                case "wait/2" when float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds): Wait(seconds); break;
                 case "show/1": Host.Print(Show()); break;
                 case "quit/1": PlayerPrefs.Save(); return false;
                 default: Host.Print("commands: press OBJECT METHOD [ARG] | drag FROM TO | tap OBJECT | wait SECONDS | show | quit"); break;
@@ -132,6 +132,14 @@ namespace Player
             StringBuilder text = new StringBuilder("scene: " + Host.sceneName + "\npopups:");
             foreach (string popup in Scenes.Popups)
                 if (GameObject.Find(popup) != null) text.Append(" " + popup);
+            foreach (string popup in Scenes.Popups)
+                if (GameObject.Find(popup) != null)
+                {
+                    text.Append("\n" + popup + " shows:");
+                    foreach (Transform child in Resources.FindObjectsOfTypeAll<Transform>())
+                        if (child.parent == GameObject.Find(popup).transform && child.gameObject.activeSelf && (child.GetComponent<Image>() == null || child.GetComponent<Image>().enabled))
+                            text.Append(" " + child.name);
+                }
             foreach (GameScreen gs in UnityEngine.Object.FindObjectsOfType<GameScreen>())
                 text.Append("\ntime: " + gs.allTime.ToString("0.0", CultureInfo.InvariantCulture));
             foreach (MapBtn btn in UnityEngine.Object.FindObjectsOfType<MapBtn>())
