@@ -29,17 +29,21 @@ namespace Player
         {
             string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) return true;
-            switch (words[0] + "/" + words.Length)
+            try
             {
-                case "press/3": Press(words[1], words[2], null); break;
-                case "press/4": Press(words[1], words[2], words[3]); break;
-                case "drag/3": Drag(words[1], words[2]); break;
-                case "tap/2": Drag(words[1], words[1]); break;
-                case "wait/2" when float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds): Wait(seconds); break;
-                case "show/1": Host.Print(Show()); break;
-                case "quit/1": PlayerPrefs.Save(); return false;
-                default: Host.Print("commands: press OBJECT METHOD [ARG] | drag FROM TO | tap OBJECT | wait SECONDS | show | quit"); break;
+                switch (words[0] + "/" + words.Length)
+                {
+                    case "press/3": Press(words[1], words[2], null); break;
+                    case "press/4": Press(words[1], words[2], words[3]); break;
+                    case "drag/3": Drag(words[1], words[2]); break;
+                    case "tap/2": Drag(words[1], words[1]); break;
+                    case "wait/2" when float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds): Wait(seconds); break;
+                    case "show/1": Host.Print(Show()); break;
+                    case "quit/1": PlayerPrefs.Save(); return false;
+                    default: Host.Print("commands: press OBJECT METHOD [ARG] | drag FROM TO | tap OBJECT | wait SECONDS | show | quit"); break;
+                }
             }
+            catch (FormatException e) { Host.Print(e.Message); }
             return true;
         }
 
@@ -58,7 +62,7 @@ namespace Player
                 MethodInfo m = c.GetType().GetMethod(methodName);
                 ParameterInfo[] ps = m == null ? null : m.GetParameters();
                 if (m == null || ps.Length > 1 || (arg == null ? ps.Length == 1 && !ps[0].IsOptional : ps.Length == 0)) continue;
-                if (!Shown(m.DeclaringType.Name + "." + methodName) && !Shown(c.GetType().Name + "." + methodName))
+                if (!Shown(c.GetType().Name + "." + methodName))
                 {
                     Host.Print(methodName + ": its button is not shown");
                     return;
@@ -68,7 +72,7 @@ namespace Player
                 {
                     Type type = ps[0].ParameterType;
                     object value = type == typeof(GameObject) ? Any(arg) : type == typeof(string) ? arg : Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
-                    if (value == null) { Host.Print("no active object " + arg); return; }
+                    if (value == null) { Host.Print("no object " + arg); return; }
                     Button button = type == typeof(GameObject) ? ((GameObject)value).GetComponent<Button>() : null;
                     if (button != null && !button.interactable) { Host.Print(arg + " is shut"); return; }
                     args = new[] { value };

@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 
@@ -97,9 +98,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in scripts)
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Call(mb, "Update");
 
-            List<Timer> due = timers.FindAll(t => t.due <= now);
-            due.Sort((a, b) => a.due.CompareTo(b.due));
-            foreach (Timer t in due)
+            foreach (Timer t in timers.Where(t => t.due <= now).OrderBy(t => t.due).ToList())
                 if (timers.Remove(t)) Guard(t.action);
 
             foreach (KeyValuePair<MonoBehaviour, IEnumerator> r in routines.ToArray())
