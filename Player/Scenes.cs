@@ -53,7 +53,7 @@ namespace Player
 
         static void Scene(string name, Action build)
         {
-            Host.AddScene(name, () => { Gates.Clear(); build(); });
+            Host.AddScene(name, () => { Gates.Clear(); Make<IAP>("IAP"); build(); });   // the store answers to "IAP" in every scene
         }
 
         static void BeginScene()
@@ -61,7 +61,6 @@ namespace Player
             Cam();
             Make<ButtonEvent>("ButtonEvent").xmlUrl = MoreGamesUrl;
             Make<BeginScene>("BeginScene");
-            Make<IAP>("IAP");
             BgSound();
         }
 

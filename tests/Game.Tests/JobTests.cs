@@ -266,7 +266,7 @@ public class JobTests
     [Fact]
     public void Purchase_ReachesTheStore_WhichAnswersUnpaid()
     {
-        using (Session s = new Session())
+        using (Session s = Session.InGame())
         {
             bool? paid = null;
             string reason = null;
