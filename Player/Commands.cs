@@ -43,7 +43,7 @@ namespace Player
                     default: Host.Print("commands: press OBJECT METHOD [ARG] | drag FROM TO | tap OBJECT | wait SECONDS | show | quit"); break;
                 }
             }
-            catch (FormatException e) { Host.Print(e.Message); }
+            catch (Exception e) when (e is FormatException || e is OverflowException || e is InvalidCastException) { Host.Print(e.Message); }
             return true;
         }
 
@@ -111,7 +111,7 @@ namespace Player
         {
             Animal[,] board = Board();
             int x = name.Length == 2 && char.IsDigit(name[0]) ? name[0] - '0' : -1, y = name.Length == 2 && char.IsDigit(name[1]) ? name[1] - '0' : -1;
-            if (board != null && x >= 0 && y >= 0 && x < board.GetLength(0) && y < board.GetLength(1)) return board[x, y].gameObject;
+            if (board != null && x >= 0 && y >= 0 && x < board.GetLength(0) && y < board.GetLength(1)) return board[x, y] == null ? null : board[x, y].gameObject;
             return GameObject.Find(name);
         }
 

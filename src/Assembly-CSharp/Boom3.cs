@@ -7,9 +7,11 @@ public class Boom3 : MonoBehaviour {
 	public int count = 7;//序列帧个数
 	public string url = "Animal/texiao2/";
 	private SpriteRenderer m_sprite;
+	private float m_interval;
 	
 	void Start () {
 		m_sprite = this.gameObject.GetComponent<SpriteRenderer>();
+		m_interval = delTime;
 		delSprite = new Sprite[count];
 		//加载序列帧图像
 		for(int i = 1; i <= count; i ++){
@@ -35,7 +37,7 @@ public class Boom3 : MonoBehaviour {
 			
 			//更换图片
 			m_sprite.sprite = delSprite[m_frame];
-			delTime = 0.05f;
+			delTime = m_interval;
 		}
 	}
 }

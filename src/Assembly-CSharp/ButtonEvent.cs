@@ -17,7 +17,8 @@ public class ButtonEvent : MonoBehaviour {
 	IEnumerator GetUrl(){
 		WWW www = new WWW(xmlUrl);
 		yield return www;
-		url = System.Xml.Linq.XElement.Parse(www.text).Value;
+		if (string.IsNullOrEmpty(www.error))
+			url = System.Xml.Linq.XElement.Parse(www.text).Value;
 	}
 	public void BeginGame(){
 		if (!PlayerPrefs.HasKey("IsFrist")) {
@@ -30,7 +31,8 @@ public class ButtonEvent : MonoBehaviour {
 	public void MoreGame(){
 		GameData.M ++;
 		Debug.Log("更多游戏," + url);
-		Application.OpenURL (url);
+		if (url != null)
+			Application.OpenURL (url);
 	}
 	public void GameCenter(){
 		Debug.Log("GameCenter");

@@ -177,7 +177,7 @@ public class Learn : MonoBehaviour {
                 isMove = true;
                 contCount = 1;
             }
-            if (IsChange)
+            if (IsChange && !(downClick.x < 0 || downClick.y < 0 || downClick.x >= maxW || downClick.y >= maxH))
             {
                 int ax = (int)downClick.x;
                 int ay = (int)downClick.y;

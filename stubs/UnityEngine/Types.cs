@@ -239,6 +239,7 @@ namespace UnityEngine
     public class WWW
     {
         public string text = string.Empty;
+        public string error;
 
         public WWW(string url)
         {
@@ -248,7 +249,7 @@ namespace UnityEngine
                 if (uri.IsFile) text = File.ReadAllText(uri.LocalPath);
                 else using (HttpClient client = new HttpClient()) text = client.GetStringAsync(uri).Result;
             }
-            catch (Exception e) { Debug.Log("WWW " + url + ": " + e.Message); }
+            catch (Exception e) { Debug.Log("WWW " + url + ": " + (error = e.Message)); }
         }
     }
 }

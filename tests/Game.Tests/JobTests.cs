@@ -1,5 +1,6 @@
 // One short test for each job of shared/JOBS.md, run through the Player as a user would.
 using System;
+using System.Collections;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Xml.Linq;
@@ -94,7 +95,13 @@ public class JobTests
             Assert.InRange(Session.Obj("Hand").transform.position.y, -0.8f, -0.1f);
             s.Run("wait 2");
             Assert.Null(Session.Obj("Hand"));
-            s.Run(Tutorial);
+            s.Run(Tutorial[..5]);
+            Host.MouseDown(Vector3.zero);   // a tap below the board while the colour pick is on
+            s.Run("wait 0.1");
+            Host.MouseUp(Vector3.zero);
+            s.Run("wait 0.1");
+            s.Run(Tutorial[5..]);
+            Assert.DoesNotContain("Exception", s.Out.ToString());
             s.Run("press Learn AddTime", "wait 1");
             Assert.Equal("Map", Host.sceneName);
             Assert.True(PlayerPrefs.HasKey("IsFrist"));
@@ -157,6 +164,10 @@ public class JobTests
             Assert.Equal(new[] { 6, 6 }, new[] { board.GetLength(0), board.GetLength(1) });
             Assert.All(Flat(board), a => Assert.True(a.id <= 4 || a.id == 7));
             int[,] goals = Session.Get<int[,]>(Find<Game>(), "LevelMB");
+            IComparer order = new MyCompare();
+            for (int a = 1; a <= 4; a++)
+                for (int b = 1; b <= 4; b++)
+                    Assert.Equal(a == b ? 0 : -order.Compare(b, a), order.Compare(a, b));
             int g = 0;
             while (goals[g, 1] < 3) g++;
             int colour = goals[g, 0], left = goals[g, 1], score = GameData.score;
@@ -175,6 +186,8 @@ public class JobTests
     {
         using (Session s = Session.InGame())
         {
+            s.Run("press Game CZAnimal", "press Game CZAnimal");
+            Assert.Equal(0, GameData.DJCZ);
             Animal hit = Session.Board[2, 3];
             s.Run("press Game CZAnimal", "tap 23", "wait 1");
             Assert.True(hit == null);

@@ -115,6 +115,26 @@ public class RuleTests
             s.Run("drag 21 20");
             s.Idle();
             Assert.True(stone == null);
+
+            // Each stone and lock dropped is counted, so that the level's cap holds.
+            Game game = Session.Find<Game>();
+            for (int i = 0; i < 20; i++)
+            {
+                Session.PaintRow(5);
+                Session.Set(game, "HiderCount", 0);
+                s.Run("drag 21 20");
+                s.Idle();
+                Assert.Equal(Array.FindAll(JobTests.Flat(Session.Board), a => a.state == 7 || a.state == 3).Length, Session.Get<int>(game, "HiderCount"));
+            }
+
+            // Ice fills the line of the direction drawn: a column here.
+            Session.PaintPlain();
+            Session.Set(game, "IceXY", 1);
+            game.Invoke("SetIce", 0);
+            s.Run("wait 0.02");
+            Animal[] ice = Array.FindAll(JobTests.Flat(Session.Board), a => a.state == 4);
+            Assert.Equal(6, ice.Length);
+            Assert.All(ice, a => Assert.Equal(ice[0].ax, a.ax));
         }
     }
 
@@ -224,7 +244,7 @@ public class RuleTests
                 Assert.Null(Session.Obj(tool[1]));
                 Assert.Equal(1, GameData.State);
             }
-            s.Run("press Game CZAnimal", "press GameScreen ShowCD 1", "wait 0.1");
+            s.Run("press Game CZAnimal", "press GameScreen ShowCD 99999999999", "press GameScreen ShowCD 1", "wait 0.1");
             Transform ad = Session.Obj("CZScreen").transform.Find("BtnAD");
             Assert.False(ad.GetComponent<Button>().interactable);
             Assert.InRange(ad.Find("CDImage").GetComponent<Image>().fillAmount, 0.99f, 1f);

@@ -3,15 +3,19 @@ using System.Collections;
 using UnityEngine;
 partial class MyCompare : IComparer
 {
+    // Each value draws its random key once, so a sort by it is a consistent shuffle.
+    Hashtable keys = new Hashtable();
+
     public int Compare(object a, object b)
     {
-        if (UnityEngine.Random.value > 0.5)
+        if (!keys.ContainsKey(a))
         {
-            return 1;
+            keys[a] = UnityEngine.Random.value;
         }
-        else
+        if (!keys.ContainsKey(b))
         {
-            return -1;
+            keys[b] = UnityEngine.Random.value;
         }
+        return ((float)keys[a]).CompareTo((float)keys[b]);
     }
 }

@@ -945,7 +945,7 @@ public class Game : MonoBehaviour {
 				animal.AddScore(50);
 			}
 			animal.DelMySlef ();
-			int addHinder = AddHinder1();
+			int addHinder = IsHinder ? AddHinder1() : 0;
 			Animal newAnimal;
 			if(addHinder > 0 && IsHinder){
 				IsHinder = false;
@@ -1376,7 +1376,7 @@ public class Game : MonoBehaviour {
 
 	public void CZAnimal(){
 		if (czDel) {
-			GameData.DJCZ++;
+			GameData.DJCZ--;
 			czDel = false;
 			GameData.CZCount ++;
 			gameScreen.SetHammer(false);
@@ -1443,7 +1443,6 @@ public class Game : MonoBehaviour {
 					int yy = UnityEngine.Random.Range(0, maxH);
 					if(animals[xx, yy].state != 2 && animals[xx, yy].id != 7){
 						animals [xx, yy].SetState (3);
-					}else {
 						HiderCount ++;
 						LLCount++;
 					}
@@ -1471,7 +1470,7 @@ public class Game : MonoBehaviour {
 			GameObject obj = Instantiate<GameObject>(soundPrefab);
 			Destroy (obj, 0.5f);
 		}
-		if (IceIndex == 1) {
+		if (IceXY == 1) {
 			IceIndex = UnityEngine.Random.Range(0, maxW);
 			for (int i = 0; i < maxH; i++) {
 				if(animals[IceIndex, i].state != 2 && animals[IceIndex, i].id != 7){
