@@ -51,8 +51,8 @@ public class Learn : MonoBehaviour {
 
 
     //阻碍相关的
-    private int MaxHiderCount = 0;
-    private int HiderCount = 0;//阻碍的数量 每次消除有一定概率掉落阻碍物
+    private int MaxHinderCount = 0;
+    private int HinderCount = 0;//阻碍的数量 每次消除有一定概率掉落阻碍物
     private int IceCount = 0;
     private int IceXY = 0;
     private int IceIndex = 0;//冰冻的位置
@@ -337,27 +337,27 @@ public class Learn : MonoBehaviour {
         switch (level)
         {
             case 1:
-                CreateAnimal2(-2.2f, 4, 1);
+                CreateAnimalIcon(-2.2f, 4, 1);
                 num.SetText2("3");
                 break;
             case 2:
                 Destroy(mbAnimal);
-                CreateAnimal2(-2.2f, 4, 3);
+                CreateAnimalIcon(-2.2f, 4, 3);
                 num.SetText2("3");
                 break;
             case 3:
                 Destroy(mbAnimal);
-                CreateAnimal2(-2.2f, 4, 5);
+                CreateAnimalIcon(-2.2f, 4, 5);
                 num.SetText2("12");
                 break;
             case 4:
                 Destroy(mbAnimal);
-                CreateAnimal2(-2.2f, 4, 4);
+                CreateAnimalIcon(-2.2f, 4, 4);
                 num.SetText2("3");
                 break;
             case 5:
                 Destroy(mbAnimal);
-                CreateAnimal2(-2.2f, 4, 1);
+                CreateAnimalIcon(-2.2f, 4, 1);
                 num.SetText2("6");
                 break;
         }
@@ -1018,10 +1018,10 @@ public class Learn : MonoBehaviour {
         {
             if (animal.state == 7)
             {
-                HiderCount--;
+                HinderCount--;
                 score += 50;
             }
-            animal.DelMySlef();
+            animal.DelMySelf();
             int index = AddHinder1();
             Animal an;
             if (index > 0 && IsHinder)
@@ -1052,7 +1052,7 @@ public class Learn : MonoBehaviour {
         {
             if (animal.state == 3)
             {
-                HiderCount--;
+                HinderCount--;
             }
             score += 50;
             animal.SetState(1);
@@ -1490,15 +1490,15 @@ public class Learn : MonoBehaviour {
             Object ob = allAnimal[i] as Object;
             if (ob.name == "23")
             {
-                ArraySort(allAnimal, i, 35);
+                ArraySwap(allAnimal, i, 35);
             }
             if (ob.name == "53")
             {
-                ArraySort(allAnimal, i, 36);
+                ArraySwap(allAnimal, i, 36);
             }
         }
     }
-    void ArraySort(ArrayList allAnimal, int i, int j)
+    void ArraySwap(ArrayList allAnimal, int i, int j)
     {
         Object ob = allAnimal[i] as Object;
         allAnimal[i] = allAnimal[j];
@@ -1533,22 +1533,22 @@ public class Learn : MonoBehaviour {
         int index = (int)(gameScreen.allTime / 60);
         if (index == 2)
         {
-            MaxHiderCount = (int)(maxH * maxH * 0.1);
+            MaxHinderCount = (int)(maxH * maxH * 0.1);
         }
         if (index == 1)
         {
-            MaxHiderCount = (int)(maxH * maxH * 0.2);
+            MaxHinderCount = (int)(maxH * maxH * 0.2);
         }
         if (index == 0)
         {
-            MaxHiderCount = (int)(maxH * maxH * 0.3);
+            MaxHinderCount = (int)(maxH * maxH * 0.3);
         }
         if (index == 3)
         {
-            MaxHiderCount = 0;
+            MaxHinderCount = 0;
         }
-        MaxHiderCount = 0;
-        if (HiderCount >= MaxHiderCount)
+        MaxHinderCount = 0;
+        if (HinderCount >= MaxHinderCount)
         {
             return;
         }
@@ -1569,14 +1569,14 @@ public class Learn : MonoBehaviour {
             float ran = Random.value;
             if (ran >= 0.6 && ran < 0.95 )
             {
-                HiderCount++;
+                HinderCount++;
                 LLCount++;
                 int x = UnityEngine.Random.Range(0, 8);
                 int y = UnityEngine.Random.Range(0, 8);
                 animals[x, y].SetState(3);
             }else  if(ran >= 0.95 && IceCount < 1)
             {
-                HiderCount++;
+                HinderCount++;
                 IceCount++;
                 if (Random.value > 0.5f)
                 {
@@ -1613,32 +1613,32 @@ public class Learn : MonoBehaviour {
         int index = (int)(gameScreen.allTime / 60);
         if (index == 2)
         {
-            MaxHiderCount = (int)(maxH * maxH * 0.1);
+            MaxHinderCount = (int)(maxH * maxH * 0.1);
         }
         if (index == 1)
         {
-            MaxHiderCount = (int)(maxH * maxH * 0.2);
+            MaxHinderCount = (int)(maxH * maxH * 0.2);
         }
         if (index == 0)
         {
-            MaxHiderCount = (int)(maxH * maxH * 0.3);
+            MaxHinderCount = (int)(maxH * maxH * 0.3);
         }
-        MaxHiderCount = 0;
+        MaxHinderCount = 0;
         if (index == 3)
         {
-            MaxHiderCount = 0;
+            MaxHinderCount = 0;
         }
-        if (Random.value < 0.5f && HiderCount < MaxHiderCount)
+        if (Random.value < 0.5f && HinderCount < MaxHinderCount)
         {
             float ran = Random.value;
             if (ran < 0.3)
             {
-                HiderCount++;
+                HinderCount++;
                 DGCount++;
                 return 1;
             }else if(ran < 0.5f && ran >= 0.3)
             {
-                HiderCount++;
+                HinderCount++;
                 SDCount++;
                 return 2;
             }
@@ -1682,7 +1682,7 @@ public class Learn : MonoBehaviour {
 
     private GameObject mbAnimal;
 
-    void CreateAnimal2(float ax, float ay, int index = 0)
+    void CreateAnimalIcon(float ax, float ay, int index = 0)
     {
         animalPrefab = (GameObject)Resources.Load("Animal/AnIcon" + index);
         Vector3 pos = new Vector3(ax, ay, 10);

@@ -121,10 +121,10 @@ public class RuleTests
             for (int i = 0; i < 20; i++)
             {
                 Session.PaintRow(5);
-                Session.Set(game, "HiderCount", 0);
+                Session.Set(game, "HinderCount", 0);
                 s.Run("drag 21 20");
                 s.Idle();
-                Assert.Equal(Array.FindAll(JobTests.Flat(Session.Board), a => a.state == 7 || a.state == 3).Length, Session.Get<int>(game, "HiderCount"));
+                Assert.Equal(Array.FindAll(JobTests.Flat(Session.Board), a => a.state == 7 || a.state == 3).Length, Session.Get<int>(game, "HinderCount"));
             }
 
             // Ice fills the line of the direction drawn: a column here.

@@ -105,7 +105,7 @@ public class GameScreen : MonoBehaviour {
             {
                 GameData.State = 2;
                 m_Mask.enabled = true;
-                MoveSreen(m_SaveMeScreen);
+                MoveScreen(m_SaveMeScreen);
             }
 		}
     }
@@ -210,7 +210,7 @@ public class GameScreen : MonoBehaviour {
         }
         ShowAD();
 		m_SaveMeScreen.SetActive (false);
-		MoveSreen (m_OverScreen);
+		MoveScreen (m_OverScreen);
         //游戏结束界面
 		OverScreen overScreen = m_OverScreen.GetComponent<OverScreen>();
 		overScreen.init ();                     
@@ -230,7 +230,7 @@ public class GameScreen : MonoBehaviour {
     public void ShowJSScreen()
     {
         m_Mask.enabled = true;
-        MoveSreen(JSScreen);
+        MoveScreen(JSScreen);
         if (GameData.State != 3)
             GameData.State = 2;
     }
@@ -241,7 +241,7 @@ public class GameScreen : MonoBehaviour {
     public void ShowCZScreen()
     {
         m_Mask.enabled = true;
-        MoveSreen(CZScreen);
+        MoveScreen(CZScreen);
         if (GameData.State != 3)
             GameData.State = 2;
     }
@@ -252,7 +252,7 @@ public class GameScreen : MonoBehaviour {
     public void ShowCPScreen()
     {
         m_Mask.enabled = true;
-        MoveSreen(CPScreen);
+        MoveScreen(CPScreen);
         if (GameData.State != 3)
             GameData.State = 2;
     }
@@ -263,7 +263,7 @@ public class GameScreen : MonoBehaviour {
     public void ShowXGScreen()
     {
         m_Mask.enabled = true;
-        MoveSreen(XGScreen);
+        MoveScreen(XGScreen);
         if (GameData.State != 3)
             GameData.State = 2;
     }
@@ -299,7 +299,7 @@ public class GameScreen : MonoBehaviour {
         }
         Destroy(WinAnim, 2);
         m_Mask.enabled = true;
-        MoveSreen(WinScreen);
+        MoveScreen(WinScreen);
     }
 
     public void NextLevel()
@@ -326,7 +326,7 @@ public class GameScreen : MonoBehaviour {
     /// <summary>
     /// 移动窗口
     /// </summary>
-    void MoveSreen(GameObject screen)
+    void MoveScreen(GameObject screen)
     {
         //显示界面
         screen.SetActive(true);

@@ -43,7 +43,7 @@ public class Animal : MonoBehaviour {
 	/// <summary>
 	/// 离开棋盘, 播放爆炸序列帧后销毁
 	/// </summary>
-	public void DelMySlef() {
+	public void DelMySelf() {
 		gameObject.AddComponent<Boom2>();
 	}
 }

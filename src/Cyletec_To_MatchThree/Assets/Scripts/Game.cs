@@ -38,8 +38,8 @@ public class Game : MonoBehaviour {
 	Animal CZDelAnimal;
 	bool IsChange = false;
 
-	int MaxHiderCount = 0;
-	int HiderCount = 0;
+	int MaxHinderCount = 0;
+	int HinderCount = 0;
 	int IceCount = 0;
 	int IceXY = 0;
 	int IceIndex = 0;
@@ -172,9 +172,9 @@ public class Game : MonoBehaviour {
 				aw1 *= -1;
 			}
 			float ah1 = 5f;
-			GameObject ss = CreateAnimal2 (aw1, ah1, LevelMB [i, 0]);
+			GameObject icon = CreateAnimalIcon (aw1, ah1, LevelMB [i, 0]);
 			Nums [i].SetText2 (LevelMB [i, 1].ToString());
-			Icons[i] = ss.GetComponent<Image> ();
+			Icons[i] = icon.GetComponent<Image> ();
 		}
 		OnCreateGame ();
 	}
@@ -857,7 +857,7 @@ public class Game : MonoBehaviour {
 		return animal;
 	}
 
-	GameObject CreateAnimal2(float ax, float ay, int index = 0){
+	GameObject CreateAnimalIcon(float ax, float ay, int index = 0){
 		animalPrefab = (GameObject)Resources.Load ("Animal/AnIcon" + index);
 		Vector3 vv = new Vector3 (ax, ay, 10f);
 		GameObject go = (GameObject)Instantiate (animalPrefab, vv, Quaternion.identity);
@@ -933,18 +933,18 @@ public class Game : MonoBehaviour {
 				if(LevelMB[i, 0] ==  animal.id && LevelMB[i, 1] > 0){
 					delIndex ++;
 					LevelMB[i, 1] -- ;
-					CreateAnimal3(animal.id, i, vv, Icons[i].transform.position);
+					FlyAnimalIcon(animal.id, i, vv, Icons[i].transform.position);
 				}
 			}
 			if(delIndex > 0 && BeginScene.IsPlay){
 				Invoke("PlaySJSound", delTime + boomTime + moveTime - 0.1f);
 			}
 			if(animal.state == 7){
-				HiderCount--;
+				HinderCount--;
 				score += 50;
 				animal.AddScore(50);
 			}
-			animal.DelMySlef ();
+			animal.DelMySelf ();
 			int addHinder = IsHinder ? AddHinder1() : 0;
 			Animal newAnimal;
 			if(addHinder > 0 && IsHinder){
@@ -969,7 +969,7 @@ public class Game : MonoBehaviour {
 			MoveAnimal3(newAnimal);
 		}else if(animal.state == 3 || animal.state == 4){
 			if(animal.state == 3){
-				HiderCount--;
+				HinderCount--;
 			}
 			score += 50;
 			animal.AddScore(50);
@@ -981,7 +981,7 @@ public class Game : MonoBehaviour {
 		}
 	}
 
-	void CreateAnimal3(int index, int ci, Vector3 startPos, Vector3 endPos)
+	void FlyAnimalIcon(int index, int ci, Vector3 startPos, Vector3 endPos)
 	{
 		animalPrefab = (GameObject)Resources.Load ("Animal/AnIcon" + index);
 		GameObject go = (GameObject)Instantiate (animalPrefab, startPos, Quaternion.identity);
@@ -989,17 +989,17 @@ public class Game : MonoBehaviour {
 		Vector3 size = new Vector3(1, 1, 1);
 		go.transform.localScale = size;
 
-		Vector3 sss = startPos - endPos;
-		float ddd = sss.x / 4;
-		float dddd = delTime + boomTime + moveTime;
+		Vector3 distance = startPos - endPos;
+		float bend = distance.x / 4;
+		float flyTime = delTime + boomTime + moveTime;
 		Vector3[] points = { 
-			new Vector3 (startPos.x - ddd * 2f, startPos.y - 0.4f, startPos.z) * 100,
+			new Vector3 (startPos.x - bend * 2f, startPos.y - 0.4f, startPos.z) * 100,
 			endPos * 100
 		};
-		iTween.moveToBezier (go, dddd - 0.1f, 0, points);
-		Destroy (go, delTime + boomTime + moveTime - 0.1f);
-		iTween.scaleTo (Icons[ci].gameObject, 0.1f, delTime + boomTime + moveTime - 0.1f, new Vector3 (1.1f, 1.1f, 1f));
-		iTween.scaleTo (Icons[ci].gameObject, 0.1f, delTime + boomTime + moveTime, new Vector3 (1f, 1f, 1f));
+		iTween.moveToBezier (go, flyTime - 0.1f, 0, points);
+		Destroy (go, flyTime - 0.1f);
+		iTween.scaleTo (Icons[ci].gameObject, 0.1f, flyTime - 0.1f, new Vector3 (1.1f, 1.1f, 1f));
+		iTween.scaleTo (Icons[ci].gameObject, 0.1f, flyTime, new Vector3 (1f, 1f, 1f));
 	}
 
 	void PlaySJSound(){
@@ -1314,7 +1314,7 @@ public class Game : MonoBehaviour {
 				allAnimal.Add(GetAnimal(i, j));
 			}
 		}
-		ArrayListSort (allAnimal);
+		ArrayListShuffle (allAnimal);
 
 		int ss1 = 0;
 		for (int i = 0; i < maxW; i++) {
@@ -1343,7 +1343,7 @@ public class Game : MonoBehaviour {
 				allAnimal.Add(GetAnimal(i, j));
 			}
 		}
-		ArrayListSort (allAnimal);
+		ArrayListShuffle (allAnimal);
 		
 		int ss1 = 0;
 		for (int i = 0; i < maxW; i++) {
@@ -1360,15 +1360,15 @@ public class Game : MonoBehaviour {
 		Invoke ("AutoGetClear", moveTime);
 	}
 
-	void ArrayListSort(ArrayList allAnimal){
+	void ArrayListShuffle(ArrayList allAnimal){
 		int n = allAnimal.Count;
 		for (int i = 0; i < n; i++) {
 			int radIndex = UnityEngine.Random.Range(0, n);
-			ArraySort(allAnimal, i, radIndex);
+			ArraySwap(allAnimal, i, radIndex);
 		}
 	}
 
-	void ArraySort(ArrayList allAnimal, int i, int j){
+	void ArraySwap(ArrayList allAnimal, int i, int j){
 		UnityEngine.Object obj = allAnimal [i] as UnityEngine.Object;
 		allAnimal [i] = allAnimal [j];
 		allAnimal [j] = obj as UnityEngine.Object;
@@ -1424,7 +1424,7 @@ public class Game : MonoBehaviour {
 
 	void AddHinder()
 	{
-		if (HiderCount >= MaxHiderCount) {
+		if (HinderCount >= MaxHinderCount) {
 			return;
 		}
 		if (UnityEngine.Random.value < 0.35f) {
@@ -1443,7 +1443,7 @@ public class Game : MonoBehaviour {
 					int yy = UnityEngine.Random.Range(0, maxH);
 					if(animals[xx, yy].state != 2 && animals[xx, yy].id != 7){
 						animals [xx, yy].SetState (3);
-						HiderCount ++;
+						HinderCount ++;
 						LLCount++;
 					}
 					if(BeginScene.IsPlay){
@@ -1452,7 +1452,7 @@ public class Game : MonoBehaviour {
 						Destroy (obj, 0.5f);
 					}
 				} else if(r1 <= GameData.Level * 0.01f && IceCount < 1){
-					HiderCount += 8;
+					HinderCount += 8;
 					IceCount ++;
 					if(UnityEngine.Random.value > 0.5f){
 						IceXY = 1;
@@ -1489,10 +1489,10 @@ public class Game : MonoBehaviour {
 
 	int AddHinder1()
 	{
-		if (UnityEngine.Random.value < 0.5f && HiderCount < MaxHiderCount) {
+		if (UnityEngine.Random.value < 0.5f && HinderCount < MaxHinderCount) {
 			float r1 = UnityEngine.Random.value;
 			if( r1 < 0.3){
-				HiderCount ++;
+				HinderCount ++;
 				DGCount ++;
 				return 1;
 			}
@@ -1522,7 +1522,7 @@ public class Game : MonoBehaviour {
 		int count = GetUpLevelCount (level);
 		int index = 4;
 
-		MaxHiderCount = (int)(maxH * maxH * index * 0.05) ;
+		MaxHinderCount = (int)(maxH * maxH * index * 0.05) ;
 
 		int[,] count1 = new int[index, 2];
 		SetIndex(count1, index, count);
