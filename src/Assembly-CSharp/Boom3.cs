@@ -16,8 +16,7 @@ public class Boom3 : MonoBehaviour {
 		//加载序列帧图像
 		for(int i = 1; i <= count; i ++){
 			string sUrl = url + i;
-			Texture2D t;
-			t = Resources.Load(sUrl) as Texture2D;
+			Texture2D t = Resources.Load(sUrl) as Texture2D;
 			delSprite[i-1] = Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0.5f,0.5f));
 		}
 		

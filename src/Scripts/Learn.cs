@@ -165,8 +165,6 @@ public class Learn : MonoBehaviour {
                     return;
                  }
                 Animal an = animals[ax, ay];
-                ArrayList a = new ArrayList();
-                a.Add(an);
                 CZDelAnimal = an;
                 if (an.id == 8)
                     an.SetSD();
@@ -322,9 +320,8 @@ public class Learn : MonoBehaviour {
             vec.y = y * animalWidth + mh;
 
             Vector3 pms = new Vector3(vec.x, 5, 11);
-            Animal an;
             GameObject gameobj = (GameObject)Instantiate(animalPrefab, pms, Quaternion.identity);
-            an = gameobj.GetComponent("Animal") as Animal;
+            Animal an = gameobj.GetComponent("Animal") as Animal;
             an.isLearn = true;
             an.transform.parent = transform;
             an.ax = x;
@@ -404,14 +401,11 @@ public class Learn : MonoBehaviour {
     //点击的点对应的动物
     Vector2 GetClickPoint()
     {
-        Vector2 vec = new Vector2();
-        
         Vector3 point = Input.mousePosition;
         point = Camera.allCameras[0].ScreenToWorldPoint(point);
         int num_x = (int)Mathf.Floor((point.x - mw) / animalWidth + 0.5f);
         int num_y = (int)Mathf.Floor((point.y - mh) / animalWidth + 0.5f);
-        vec = new Vector2(num_x, num_y);
-        return vec;
+        return new Vector2(num_x, num_y);
     }
 
 
@@ -466,9 +460,8 @@ public class Learn : MonoBehaviour {
         isMove = true; 
         Vector3 pos1 = an1.transform.position;
         Vector3 pos2 = an2.transform.position;
-        int ax, ay;
-        ax = an1.ax;
-        ay = an1.ay;
+        int ax = an1.ax;
+        int ay = an1.ay;
         an1.ax = an2.ax;
         an1.ay = an2.ay;
         an2.ax = ax;
@@ -917,22 +910,21 @@ public class Learn : MonoBehaviour {
     //获得一个动物
     Animal CreateAnimal(int ax, int ay, int value = 0)
     {
-        Animal an;
         int animalColor = 1 + (int)(Random.value * maxColor);
         value = 2;
-        if (animalColor > 6)
+        if (animalColor > maxColor)
         {
-            animalColor = 6;
+            animalColor = maxColor;
         }
         if(value > 0)
         {
-            animalColor = 6 + value;
+            animalColor = maxColor + value;
         }
         //获得随机的动物
         animalPrefab = (GameObject)Resources.Load("Animal/Animal" + animalColor);
         Vector3 pos = new Vector3(ax * animalWidth + mw, ay * animalWidth + mh, 11);
         GameObject gameobj = (GameObject)Instantiate(animalPrefab, pos, Quaternion.identity);
-        an = gameobj.GetComponent("Animal") as Animal;
+        Animal an = gameobj.GetComponent("Animal") as Animal;
         an.transform.parent = transform;
         an.ax = ax;
         an.ay = ay;
@@ -1119,7 +1111,7 @@ public class Learn : MonoBehaviour {
     int getAnimalCount1(int i, int j)
     {
         int index = 0;
-        int[] ids = new int[6];
+        int[] ids = new int[maxColor];
         Animal[] an = new Animal[4];
         int k = 0;
         for (int x = j; x < j + 4; x++)
@@ -1171,7 +1163,7 @@ public class Learn : MonoBehaviour {
     int getAnimalCount2(int i, int j)
     {
         int index = 0;
-        int[] ids = new int[6];
+        int[] ids = new int[maxColor];
         Animal[] an = new Animal[4];
         int k = 0;
         for (int x = i; x < i + 4; x++)
@@ -1223,7 +1215,7 @@ public class Learn : MonoBehaviour {
 
     int getAnimalCount(int i, int j)
     {
-        int[] id = new int[6];
+        int[] id = new int[maxColor];
         Animal[] ans = new Animal[6];
         int count = 0;
         for (int x = i; x <= i + 2; x++)
@@ -1326,7 +1318,7 @@ public class Learn : MonoBehaviour {
 
     int getAnimalCount3(int i, int j)
     {
-        int[] id = new int[6];
+        int[] id = new int[maxColor];
         Animal[] ans = new Animal[6];
         int count = 0;
         for (int x = j; x <= j + 2; x++)
@@ -1500,7 +1492,7 @@ public class Learn : MonoBehaviour {
     }
     void ArraySwap(ArrayList allAnimal, int i, int j)
     {
-        Object ob = allAnimal[i] as Object;
+        object ob = allAnimal[i];
         allAnimal[i] = allAnimal[j];
         allAnimal[j] = ob;
     }
@@ -1571,8 +1563,8 @@ public class Learn : MonoBehaviour {
             {
                 HinderCount++;
                 LLCount++;
-                int x = UnityEngine.Random.Range(0, 8);
-                int y = UnityEngine.Random.Range(0, 8);
+                int x = UnityEngine.Random.Range(0, maxW);
+                int y = UnityEngine.Random.Range(0, maxH);
                 animals[x, y].SetState(3);
             }else  if(ran >= 0.95 && IceCount < 1)
             {
@@ -1685,7 +1677,6 @@ public class Learn : MonoBehaviour {
     void CreateAnimalIcon(float ax, float ay, int index = 0)
     {
         animalPrefab = (GameObject)Resources.Load("Animal/AnIcon" + index);
-        Vector3 pos = new Vector3(ax, ay, 10);
         GameObject mb = GameObject.Instantiate(animalPrefab);
         mb.transform.SetParent(canvas.transform);
         mb.transform.localPosition = Vector3.zero;

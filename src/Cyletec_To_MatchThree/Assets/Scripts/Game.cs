@@ -84,7 +84,7 @@ public class Game : MonoBehaviour {
 		isWin = false;
 		SetNums ();
 		Invoke ("SetNums", 0.5f);
-		gameScreen = (GameScreen)m_GameScreen.GetComponent<GameScreen> ();
+		gameScreen = m_GameScreen.GetComponent<GameScreen> ();
 		sbSound = m_SBSound_GameObject.GetComponent<AudioSource> ();
 		Vector3 pos1 = new Vector3 (0f, -0.05f, 12.3f);
 
@@ -199,8 +199,6 @@ public class Game : MonoBehaviour {
 					int ax = (int)downClick.x;
 					int ay = (int)downClick.y;
 					Animal animal = animals [ax, ay];
-					ArrayList del = new ArrayList ();
-					del.Add (animal);
 					CZDelAnimal = animal;
 					if (animal.id == 8) {
 						animal.SetSD ();
@@ -220,8 +218,6 @@ public class Game : MonoBehaviour {
 					int ax = (int)downClick.x;
 					int ay = (int)downClick.y;
 					Animal animal = animals [ax, ay];
-					ArrayList del = new ArrayList ();
-					del.Add (animal);
 					YHDelAnimal = animal;
 					
 					if (animal.id == 8) {
@@ -304,7 +300,7 @@ public class Game : MonoBehaviour {
 			}
 			animalPrefab = (GameObject)Resources.Load ("Animal/Animal" + animalIndex);
 			int ax = i % maxW;
-			int ay = (int)(i / maxW);
+			int ay = i / maxW;
 			vv.x = ax * animalWidth + mw;
 			vv.y = ay * animalWidth + mh;
 			Vector3 pos = new Vector3 (vv.x, 4f, 11);
@@ -326,13 +322,11 @@ public class Game : MonoBehaviour {
 	}
 
 	Vector2 GetClickPoint() {
-		Vector2 vector;
 		Vector3 vv = Input.mousePosition;
 		vv = Camera.allCameras [0].ScreenToWorldPoint (vv);
 		int ax = (int)Mathf.Floor ((vv.x - mw) / animalWidth + 0.5f );
 		int ay = (int)Mathf.Floor ((vv.y - mh) / animalWidth + 0.5f );
-		vector = new Vector2 (ax, ay);
-		return vector;
+		return new Vector2 (ax, ay);
 	}
 
 	void MoveAnimal(Animal an1, Animal an2){
@@ -417,8 +411,8 @@ public class Game : MonoBehaviour {
 		an1.ay = by;
 		an2.ax = ax;
 		an2.ay = ay;
-		an1.name = string.Concat (bx, string.Empty, by);
-		an2.name = string.Concat (ax, string.Empty, ay);
+		an1.name = bx + string.Empty + by;
+		an2.name = ax + string.Empty + ay;
 
 		animals [ax, ay] = an2;
 		animals [bx, by] = an1;
@@ -765,7 +759,7 @@ public class Game : MonoBehaviour {
 		ArrayList allDel = myDelArray;
 		for (int i = 0; i < allDel.Count; i++) {
 			Animal an = allDel[i] as Animal;
-			DelAnimal((Animal)an);
+			DelAnimal(an);
 		}
 		if (allDel.Count < 1) {
 			if(IsHasDelAnimal()){
@@ -833,7 +827,6 @@ public class Game : MonoBehaviour {
 	}
 
 	Animal CreateAnimal(int ax, int ay, int value = 0){
-		Animal animal;
 		int animalIndex = 1 + (int)(UnityEngine.Random.value * animalMaxIndex);
 		if (animalIndex > animalMaxIndex) {
 			animalIndex = animalMaxIndex;
@@ -844,11 +837,11 @@ public class Game : MonoBehaviour {
 		animalPrefab = (GameObject)Resources.Load ("Animal/Animal" + animalIndex);
 		Vector3 vv = new Vector3 (ax * animalWidth + mw, ay * animalWidth + mh, 11);
 		GameObject go = (GameObject)Instantiate (animalPrefab, vv, Quaternion.identity);
-		animal = go.GetComponent ("Animal") as Animal;
+		Animal animal = go.GetComponent ("Animal") as Animal;
 		animal.transform.parent = this.transform;
 		animal.ax = ax;
 		animal.ay = ay;
-		go.name = string.Concat (string.Empty, animal.ax, animal.ay);
+		go.name = string.Empty + animal.ax + animal.ay;
 
 		if (animalIndex == 7) {
 			animal.state = 7;
@@ -961,11 +954,11 @@ public class Game : MonoBehaviour {
 
 				an.ay -= 1;
 				animals[an.ax,an.ay] = an; 
-				an.name = string.Concat (string.Empty, an.ax, an.ay);
+				an.name = string.Empty + an.ax + an.ay;
 				MoveAnimal3(an);
 			}
 			animals[newAnimal.ax,newAnimal.ay] = newAnimal;
-			newAnimal.name = string.Concat (newAnimal.ax, string.Empty, newAnimal.ay);
+			newAnimal.name = newAnimal.ax + string.Empty + newAnimal.ay;
 			MoveAnimal3(newAnimal);
 		}else if(animal.state == 3 || animal.state == 4){
 			if(animal.state == 3){
@@ -986,8 +979,7 @@ public class Game : MonoBehaviour {
 		animalPrefab = (GameObject)Resources.Load ("Animal/AnIcon" + index);
 		GameObject go = (GameObject)Instantiate (animalPrefab, startPos, Quaternion.identity);
 		go.transform.SetParent(MoveIcon.transform);
-		Vector3 size = new Vector3(1, 1, 1);
-		go.transform.localScale = size;
+		go.transform.localScale = Vector3.one;
 
 		Vector3 distance = startPos - endPos;
 		float bend = distance.x / 4;
@@ -1369,9 +1361,9 @@ public class Game : MonoBehaviour {
 	}
 
 	void ArraySwap(ArrayList allAnimal, int i, int j){
-		UnityEngine.Object obj = allAnimal [i] as UnityEngine.Object;
+		object obj = allAnimal [i];
 		allAnimal [i] = allAnimal [j];
-		allAnimal [j] = obj as UnityEngine.Object;
+		allAnimal [j] = obj;
 	}
 
 	public void CZAnimal(){
@@ -1501,16 +1493,15 @@ public class Game : MonoBehaviour {
 	}
 
 	void PlayAddSound(){
-		Vector3 vector = new Vector3 (0f, 0f, 0f);
-		GameObject prefab = (GameObject)Instantiate(addSoundPrefab, vector, Quaternion.identity);
+		GameObject prefab = (GameObject)Instantiate(addSoundPrefab, Vector3.zero, Quaternion.identity);
 		Destroy (prefab, 0.5f);
 	}
 
 	public void SetNums(){
-		HammerNum.SetText2 (GameData.CZCount == 0 ? "X" : (GameData.CZCount).ToString());
-		HourglassNum.SetText2 (GameData.SLCount == 0 ? "X" : (GameData.SLCount).ToString());
-		RefreshNum.SetText2 (GameData.SXCount == 0 ? "X" : (GameData.SXCount).ToString());
-		ChangeNum.SetText2 (GameData.YHCount == 0 ? "X" : (GameData.YHCount).ToString());
+		HammerNum.SetText2 (GameData.CZCount == 0 ? "X" : GameData.CZCount.ToString());
+		HourglassNum.SetText2 (GameData.SLCount == 0 ? "X" : GameData.SLCount.ToString());
+		RefreshNum.SetText2 (GameData.SXCount == 0 ? "X" : GameData.SXCount.ToString());
+		ChangeNum.SetText2 (GameData.YHCount == 0 ? "X" : GameData.YHCount.ToString());
 		PlayerPrefs.SetInt ("CZCount", GameData.CZCount);
 		PlayerPrefs.SetInt ("SLCount", GameData.SLCount);
 		PlayerPrefs.SetInt ("SXCount", GameData.SXCount);
@@ -1530,9 +1521,7 @@ public class Game : MonoBehaviour {
 	}
 
 	int GetUpLevelCount(int level, int c = 30){
-		int count = c;
-		count = c + level * 6;
-		return count;
+		return c + level * 6;
 	}
 
 	void SetIndex(int[,] count, int index, int c){
@@ -1542,7 +1531,6 @@ public class Game : MonoBehaviour {
 		}
 		indexl.Sort (new MyCompare ());
 
-		ArrayList indexll = new ArrayList ();
 		int ci;
 		for (int i = 0; i < index; i++) {
 			ci = UnityEngine.Random.Range(animalMaxIndex, (int)(c * 0.5f));
