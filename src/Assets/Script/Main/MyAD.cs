@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 广告界面 (GameScreen 与 GameMap 持有, 未调用)
+/// 广告界面
 /// </summary>
 public class MyAD : MonoBehaviour {
 }
